@@ -13,7 +13,7 @@ namespace ProceduraSkładowana
             string ZwroconaWartosc = "";
             try
             {
-                string conString = @"Server=dbhost.example\MOJABAZA_PRG1;Database=MojeFinanse;Trusted_Connection=True;";
+                string conString = args.Length > 0 ? args[0] : @"Server=dbhost.example\MOJABAZA_PRG1;Database=MojeFinanse;Trusted_Connection=True;";
                 SqlConnection con = new SqlConnection(conString);
                 con.Open();
                 SqlCommand sqlComm = new SqlCommand("SzczegółyKlientów.mf_SaldoKlienta", con);
