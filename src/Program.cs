@@ -14,7 +14,7 @@ namespace ProceduraSkładowana
             try
             {
                 string conString = args.Length > 0 ? args[0] : @"Server=dbhost.example\MOJABAZA_PRG1;Database=MojeFinanse;Trusted_Connection=True;";
-                SqlConnection con = new SqlConnection(conString);
+                using SqlConnection con = new SqlConnection(conString);
                 con.Open();
                 SqlCommand sqlComm = new SqlCommand("SzczegółyKlientów.mf_SaldoKlienta", con);
                 sqlComm.CommandType = System.Data.CommandType.StoredProcedure;
